@@ -9,7 +9,7 @@ namespace GameApp
     class LoginGamePart : GameProcess.BaseGamePart
     {
         public override string Key { get { return "GamePart_Login"; } }
-        static LoginPlugin.LoginPlugin myLoginPlugin;
+        static LoginPlugin.LoginPlugin myLoginPlugin { get { return AppGlobal._loginPlugin; } set { AppGlobal._loginPlugin = value; } }
         public override void Enter(object data)
         {
             // A value of "1" means a meeting-screen launch, which always reloads the login splash

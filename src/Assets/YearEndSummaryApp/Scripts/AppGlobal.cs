@@ -13,6 +13,7 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.Networking;
 using VLAuthorization;
+using Authorization = VLAuthorization.Authorization;
 
 namespace Assets.YearEndSummaryApp.Scripts
 {

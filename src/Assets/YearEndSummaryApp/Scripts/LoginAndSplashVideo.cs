@@ -86,6 +86,21 @@ namespace Assets.YearEndSummaryApp.Scripts
 
         private void SetLoginPage(bool visible)
         {
+            if (!visible)
+            {
+                if (AppGlobal._loginPlugin != null)
+                {
+                    AppGlobal._loginPlugin.Quit();
+                    AppGlobal._loginPlugin = null;
+                }
+                return;
+            }
+            if (AppGlobal._loginPlugin == null)
+            {
+                AppGlobal._loginPlugin = new LoginPlugin.LoginPlugin();
+                AppGlobal._loginPlugin.Initialize(null);
+            }
+            AppGlobal._loginPlugin.OnLoginSuccess += OnLoginSuccessEvent;
         }
 
         public static void LoadReport()
@@ -224,6 +239,8 @@ namespace Assets.YearEndSummaryApp.Scripts
         private void InitReport()
         {
             Debug.Log("InitReport");
+            MachineTest.Init();
+            ShowMainUI();
         }
 
         private void ShowMainUI()
