@@ -23,6 +23,7 @@ public class StartupScreenTests
         Reset(ServerPort);
         var screen = Player.BuildStartupScreen();
         var page = AppGlobal._loginPlugin;
+        Summary.GameLogic.PublicParameter.OpenUrlAction = null;
         Assert.False(page.Login("zhangsan", "wrong"));
         Assert.Null(Bundle.GetValue<string>("UserInfo.UserId"));
         var log = Log(() =>
@@ -36,6 +37,7 @@ public class StartupScreenTests
         Assert.Contains("{\"id\":\"7F3A0C2E9B1D4E5F\"", log);
         Assert.True(screen.mainUi.activeSelf);
         Assert.False(ReportButtonShown(screen));
+        Assert.NotNull(Summary.GameLogic.PublicParameter.OpenUrlAction);
 
         Reset(ServerPort);
         screen = Player.BuildStartupScreen();
