@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Text;
 using Assets.YearEndSummaryApp.Scripts;
 using BS_GameCommon;
@@ -14,10 +15,14 @@ public class AppGlobalTests
     public void KeySignInFillsTheProfileOrCallsBackFalse()
     {
         Reset(ServerPort);
+        var config = Path.Combine(Application.dataPath, "Plugins/x86_64/CloudServer.ini");
+        Directory.CreateDirectory(Path.GetDirectoryName(config));
+        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "CloudServer.ini"), "[Server]");
         bool? signedIn = null;
         AppGlobal.LoginByUcKey(Key("7F3A0C2E9B1D4E5F"), ok => signedIn = ok);
         Run();
         Assert.True(signedIn);
+        Assert.Equal("[Server]", File.ReadAllText(config));
         var user = UserInfoModel.Get();
         Assert.Equal("100001", user.UserId);
         Assert.Equal("张三", user.UserName);
@@ -26,6 +31,14 @@ public class AppGlobalTests
         Assert.Equal(1, user.Sex);
         Assert.InRange(GuideNetHandle.time, -2, 0);
         Assert.StartsWith("MAC id=\"7F3A0C2E9B1D4E5F\"", Authorization.Instance.GetAuthorization("Get", "/", "games.example"));
+
+        // A second sign-in keeps the moved config; a blank gender leaves Sex at 0.
+        signedIn = null;
+        AppGlobal.LoginByUcKey(Key("5D2E91A4C07B3F68"), ok => signedIn = ok);
+        Run();
+        Assert.True(signedIn);
+        Assert.Equal(0, UserInfoModel.Get().Sex);
+        Assert.Equal("[Server]", File.ReadAllText(config));
 
         signedIn = null;
         AppGlobal.LoginByUcKey(Key("UNKNOWN"), ok => signedIn = ok);

@@ -182,6 +182,7 @@ namespace GameApp
                     {
                         pipe.supportsHDR = false;
                     }
+                    _supportsHDR = false;
                 }
                 // Restores the common graphics settings after the report changes them.
                 GraphicSetting.RefreshCommon();

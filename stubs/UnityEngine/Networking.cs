@@ -9,7 +9,7 @@ using System.Threading;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient Client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
         readonly Dictionary<string, string> _headers = new Dictionary<string, string>();
@@ -46,6 +46,15 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri)
         {
             return new UnityWebRequest(uri) { downloadHandler = new DownloadHandlerBuffer() };
+        }
+
+        /// <summary>
+        /// Releases the handlers; read what they hold before this.
+        /// </summary>
+        public void Dispose()
+        {
+            downloadHandler = null;
+            uploadHandler = null;
         }
 
         public void SetRequestHeader(string name, string value)

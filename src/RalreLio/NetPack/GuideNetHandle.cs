@@ -78,7 +78,7 @@ namespace RalreLio.NetPack
         private static IEnumerator Get(Dictionary<string, string> header, string url, Action<bool, string> callback = null)
         {
             Debug.Log($"请求：{url}");
-            UnityWebRequest request = UnityWebRequest.Get(url);
+            using UnityWebRequest request = UnityWebRequest.Get(url);
             // UnityWebRequest.timeout is in seconds, so this is 30 seconds.
             request.timeout = 30; //设置超时ms
             if (header != null)
@@ -138,7 +138,7 @@ namespace RalreLio.NetPack
         private static IEnumerator Post(Dictionary<string, string> header, string url, string data, Action<bool, string> callback = null)
         {
             Debug.Log($"请求：{url}");
-            UnityWebRequest request = CreatePost(header, url, data);
+            using UnityWebRequest request = CreatePost(header, url, data);
             yield return request.SendWebRequest();
             Debug.Log($"收到请求：{url}{request.downloadHandler.text}");
 

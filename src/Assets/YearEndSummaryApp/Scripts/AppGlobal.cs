@@ -164,7 +164,7 @@ namespace Assets.YearEndSummaryApp.Scripts
             }
             Debug.Log($"读取配置文件：{url}");
 
-            UnityWebRequest request = new UnityWebRequest(url);
+            using UnityWebRequest request = new UnityWebRequest(url);
             request.downloadHandler = new DownloadHandlerBuffer();
             yield return request.SendWebRequest();
             // Read errors are not checked: a missing file gives empty or error text, which callers
@@ -187,7 +187,7 @@ namespace Assets.YearEndSummaryApp.Scripts
 
             Debug.Log($"读取AssetBundle文件：{url}");
 
-            var request = UnityWebRequestAssetBundle.GetAssetBundle(url);
+            using var request = UnityWebRequestAssetBundle.GetAssetBundle(url);
             yield return request.SendWebRequest();
 
             // On a load error the callback gets null, and the bundle is never unloaded here.
@@ -253,8 +253,8 @@ namespace Assets.YearEndSummaryApp.Scripts
                         Context.ApplicationContext.Instance.GetBundle().PutValue("UserInfo.NickName", UserInfoModel.Get().UserName);
                         //修复显示废弃的0000-00-00时间导致ios显示1900-01-01（出错成1601），对应uShowVR上的显示修改
                         UserInfoModel.Get().JoinDate = json["ext_info"]["joindate"].AsString;
-                        // Throws if gender is not numeric, and then the callback is never called.
-                        UserInfoModel.Get().Sex = Convert.ToInt32(json["gender"].AsString);
+                        // A gender that is not a number leaves Sex at 0.
+                        UserInfoModel.Get().Sex = int.TryParse(json["gender"].AsString, out var sex) ? sex : 0;
                         // Success is reported only after the extended profile loads, so callers
                         // see full user data.
                         callback(true);
@@ -277,11 +277,11 @@ namespace Assets.YearEndSummaryApp.Scripts
         static void CopyConfig()
         {
             // Moves CloudServer.ini from StreamingAssets into Plugins/x86_64, replacing any old
-            // copy; the source is deleted, so later runs only clear the target.
+            // copy; the source is deleted, so later runs keep the copy already moved.
             var targetFile = Path.Combine(Application.streamingAssetsPath, "CloudServer.ini");
             var config = Path.Combine(Application.dataPath, "Plugins/x86_64/CloudServer.ini");
             //删除旧文件
-            if (File.Exists(config))
+            if (File.Exists(config) && File.Exists(targetFile))
             {
                 File.Delete(config);
             }

@@ -136,8 +136,8 @@ namespace Assets.YearEndSummaryApp.Scripts
                 ApplicationContext.Instance.GetBundle().PutValue("UserInfo.NickName", UserInfoModel.Get().UserName);
 
                 UserInfoModel.Get().JoinDate = json["ext_info"]["joindate"].AsString;
-                // Convert.ToInt32 throws if "gender" holds text that is not a number.
-                UserInfoModel.Get().Sex = Convert.ToInt32(json["gender"].AsString);
+                // A gender that is not a number leaves Sex at 0.
+                UserInfoModel.Get().Sex = int.TryParse(json["gender"].AsString, out var sex) ? sex : 0;
             }, error => { Debug.LogError(error?.ToJson()); });
 
 
