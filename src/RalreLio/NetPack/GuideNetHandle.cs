@@ -159,9 +159,9 @@ namespace RalreLio.NetPack
         public static IEnumerator Init()
         {
             string path = "YearEndSummaryApp/Personage/server.config";
-            yield return Assets.YearEndSummaryApp.Scripts.AppGlobal.GetConfigFile(path, n =>
+            yield return Assets.YearEndSummaryApp.Scripts.AppGlobal.GetConfigFile(path, config =>
              {
-                 if (string.IsNullOrWhiteSpace(n))
+                 if (string.IsNullOrWhiteSpace(config))
                  {
                      Debug.LogError($"游戏服务器地址配置文件不存在，{path}");
                      return;
@@ -169,7 +169,7 @@ namespace RalreLio.NetPack
 
                  try
                  {
-                     JsonData jd = JsonMapper.ToObject(n);
+                     JsonData jd = JsonMapper.ToObject(config);
                      // The trailing slash matters because the API paths are appended without a
                      // leading slash.
                      _address = $"{jd["HttpServer"]}:{jd["HttpPort"]}/";

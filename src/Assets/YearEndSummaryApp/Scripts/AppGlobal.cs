@@ -31,12 +31,12 @@ namespace Assets.YearEndSummaryApp.Scripts
 
         public static void Delete(string objName)
         {
-            GameObject trackModelDelete = GameObject.Find(objName);
-            if (trackModelDelete == null)
+            GameObject obj = GameObject.Find(objName);
+            if (obj == null)
             {
                 return;
             }
-            UnityEngine.Object.DestroyImmediate(trackModelDelete);
+            UnityEngine.Object.DestroyImmediate(obj);
             Debug.Log("Delete " + objName);
         }
 
@@ -278,18 +278,18 @@ namespace Assets.YearEndSummaryApp.Scripts
         {
             // Moves CloudServer.ini from StreamingAssets into Plugins/x86_64, replacing any old
             // copy; the source is deleted, so later runs keep the copy already moved.
-            var targetFile = Path.Combine(Application.streamingAssetsPath, "CloudServer.ini");
+            var sourceFile = Path.Combine(Application.streamingAssetsPath, "CloudServer.ini");
             var config = Path.Combine(Application.dataPath, "Plugins/x86_64/CloudServer.ini");
             //删除旧文件
-            if (File.Exists(config) && File.Exists(targetFile))
+            if (File.Exists(config) && File.Exists(sourceFile))
             {
                 File.Delete(config);
             }
 
-            if (File.Exists(targetFile))
+            if (File.Exists(sourceFile))
             {
-                File.Copy(targetFile, config);
-                File.Delete(targetFile);
+                File.Copy(sourceFile, config);
+                File.Delete(sourceFile);
             }
         }
     }

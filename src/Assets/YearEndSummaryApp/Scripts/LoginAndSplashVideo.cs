@@ -56,9 +56,9 @@ namespace Assets.YearEndSummaryApp.Scripts
                     {
                         // The callback flag says whether the key login worked. Only on success
                         // does the flow go on to OnLoginOK.
-                        AppGlobal.LoginByUcKey(args[1], n =>
+                        AppGlobal.LoginByUcKey(args[1], success =>
                         {
-                            if (n)
+                            if (success)
                             {
                                 SetLoginPage(false);
                                 StartCoroutine(OnLoginOK());
@@ -149,7 +149,7 @@ namespace Assets.YearEndSummaryApp.Scripts
             StartCoroutine(OnLoginOK());
         }
 
-        private bool ExitUserInfo()
+        private bool HasUserInfo()
         {
             return UserInfoModel.Get() != null;
         }
@@ -165,7 +165,7 @@ namespace Assets.YearEndSummaryApp.Scripts
         {
             // Waits with no time limit, so the check below only matters if the model is cleared
             // again.
-            yield return new WaitUntil(ExitUserInfo);
+            yield return new WaitUntil(HasUserInfo);
 
             var model = UserInfoModel.Get();
             if (model == null)
