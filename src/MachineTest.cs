@@ -14,10 +14,10 @@ public static class MachineTest
     public static void Init()
     {
         Debug.Log(" MachineTest Init ");
-        Summary.GameLogic.PublicParameter.OpenUrlAction = new System.Action<string>(GoAppAction);
-        Summary.GameLogic.PublicParameter.OpenLotterylAction = new System.Action<string>(GoLotteryAction);
-        GameProcessor.ExitYearReport = new Action(ExitYearReport);
-        Summary.GameLogic.PublicParameter.EventTrriggerAction = new System.Action<string>(EventTrriggerSend);
+        Summary.GameLogic.PublicParameter.OpenUrlAction = GoAppAction;
+        Summary.GameLogic.PublicParameter.OpenLotterylAction = GoLotteryAction;
+        GameProcessor.ExitYearReport = ExitYearReport;
+        Summary.GameLogic.PublicParameter.EventTrriggerAction = EventTrriggerSend;
     }
 
     public static void EventTrriggerSend(string eventName)

@@ -15,7 +15,7 @@ namespace GameApp
             // A value of "1" means a meeting-screen launch, which always reloads the login splash
             // scene.
             var meetingNo = Context.ApplicationContext.Instance.GetBundle().GetValue<string>("InitMeeting");//会议屏传入的数据
-            if (meetingNo?.ToString() == "1")
+            if (meetingNo == "1")
             {
                 if (Application.platform == RuntimePlatform.Android)
                 {
